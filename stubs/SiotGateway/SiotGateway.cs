@@ -317,8 +317,10 @@ public sealed class SiotGateway : IDisposable
         var results = new JObject();
         foreach (var pair in (q["devices"] as JObject ?? new()).Properties())
         {
-            _connect[pair.Name] = (int)pair.Value;
-            results[pair.Name] = Configured(pair.Name) ? 0 : 1;
+            var configured = Configured(pair.Name);
+            if (configured)
+                _connect[pair.Name] = (int)pair.Value;
+            results[pair.Name] = configured ? 0 : 1;
         }
         return new JObject { ["results"] = results };
     }
