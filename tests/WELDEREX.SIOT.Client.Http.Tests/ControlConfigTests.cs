@@ -30,7 +30,7 @@ public class ControlConfigTests
         Assert.Equal("3", (await client.ReadTagAsync("T1")).Content.Value);
 
         Assert.Equal(SiotCodeResult.Success, await client.ExitAsync());
-        Assert.True(gateway.StandIn.Stopped.Wait(TimeSpan.FromSeconds(5)));
+        await gateway.StandIn.Stopped.WaitAsync(TimeSpan.FromSeconds(5));
         var factory = gateway.Services.CreateScope().ServiceProvider.GetRequiredService<DotnetHttpSiotClientFactory>();
         factory.MaxReconnectCount = 0;
         await Assert.ThrowsAsync<HttpRequestException>(() => factory.CreateSiotClient().PingAsync());

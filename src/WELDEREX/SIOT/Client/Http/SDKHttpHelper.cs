@@ -29,9 +29,6 @@ namespace WELDEREX.SIOT.Client.Http
             // Must be set before the pool is built, because the pool constructor calls
             // CreateHandle, which reads this flag.
             _is64Bit = Environment.Is64BitProcess;
-            // Handles are created here before WELDEREX_HTTP_CLIENT_SDK_Init runs below, so this
-            // order puts handle creation ahead of library initialisation.
-            SDKHttpHandlePool = new SDKHttpHandlePool(5); //初始化HTTP请求句柄池
 
             //初始化库
             if (_is64Bit)
@@ -42,6 +39,9 @@ namespace WELDEREX.SIOT.Client.Http
             {
                 x86SDKHttpApi.WELDEREX_HTTP_CLIENT_SDK_Init(0);
             }
+
+            // The library is initialised above before the pool creates its handles through it.
+            SDKHttpHandlePool = new SDKHttpHandlePool(5); //初始化HTTP请求句柄池
         }
 
         /// <summary>
