@@ -68,16 +68,17 @@ public sealed class SiotGateway : IDisposable
     void Serve(HttpListenerContext context)
     {
         var path = context.Request.Url!.AbsolutePath;
-        JObject? answer;
+        string? answer;
         try
         {
             using var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8);
             var body = reader.ReadToEnd();
             var request = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
+            // Answers hold the stand-in's own arrays, so they are written out under the lock too.
             lock (_gate)
             {
                 _log.Add(new JObject { ["time"] = Now(), ["msg"] = $"POST {path}" });
-                answer = Answer(path, request);
+                answer = Answer(path, request)?.ToString(Formatting.None);
             }
             context.Response.StatusCode = answer == null ? 404 : 200;
         }
@@ -89,7 +90,7 @@ public sealed class SiotGateway : IDisposable
 
         if (answer != null)
         {
-            var bytes = Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
+            var bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.ContentType = "application/json";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes);
