@@ -147,6 +147,7 @@ public sealed class SiotGateway : IDisposable
             ["variables"] = PerDevice(q, device => new JArray(Tags(device)
                 .Select(t => new JObject { ["name"] = t.Name, ["value"] = _values.GetValueOrDefault(t.Name) }))),
         },
+        "/v1/siot/debug/info/msg" when (string?)q["Cmd"] != "debug-msg" => Code(1),
         "/v1/siot/debug/info/msg" => new JObject
         {
             ["code"] = 0,

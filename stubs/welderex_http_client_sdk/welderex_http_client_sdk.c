@@ -59,8 +59,9 @@ void WELDEREX_HTTP_CLIENT_SDK_DeleteHandle(void *handle)
 
 /*
  * Posts request_len bytes of request to url with a traceId header. The response is malloc'd
- * (the caller frees it) and NUL-terminated. Returns 0 with the body; curl's error code with its
- * text, or an HTTP status of 400 and up with the body, on failure.
+ * (the caller frees it) and NUL-terminated; an empty body hands back no buffer (NULL, length 0).
+ * Returns 0 with the body; curl's error code with its text, or an HTTP status of 400 and up with
+ * the body, on failure.
  */
 int WELDEREX_HTTP_CLIENT_SDK_PostExt2(void *handle, const char *trace_id, const char *url,
                                       const char *request, int request_len, char **response,
@@ -96,6 +97,10 @@ int WELDEREX_HTTP_CLIENT_SDK_PostExt2(void *handle, const char *trace_id, const 
         free(body.data);
         body.data = strdup(curl_easy_strerror(rc));
         body.len = strlen(body.data);
+    }
+    if (body.len == 0) {
+        free(body.data);
+        body.data = NULL;
     }
     *response = body.data;
     *response_len = (int)body.len;

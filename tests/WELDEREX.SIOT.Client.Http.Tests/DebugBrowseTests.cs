@@ -33,6 +33,7 @@ public class DebugBrowseTests
         Assert.Equal("40001,40002,40003,40004", collect.Content["PLC1"].Request);
         Assert.Equal("20,,,3", collect.Content["PLC1"].Response);
         var messages = await client.GetDebugMessages(new List<string> { "PLC1" });
+        Assert.Equal(SiotCodeResult.Success, messages.Code);
         Assert.Equal(new[] { "write Temp1 = 20", "write Press1 = 3", "read Temp1 -> 20" },
             messages.Content["PLC1"].Select(m => m.Data));
 

@@ -23,7 +23,7 @@ public class NativeSdkTests
     }
 
     [Fact]
-    public async Task NativeProviderRetriesThenAnswersEmptyWhenGatewayIsDown()
+    public async Task NativeProviderRetriesThenAnswersEmptyWhenGatewayIsDownOrAnswersNoBody()
     {
         using var gateway = new Gateway(start: false);
         var provider = new CppHttpRequestProvider(gateway.Options, new DotnetSiotClientLogger(gateway.Logs), 2, 100);
@@ -31,5 +31,10 @@ public class NativeSdkTests
         Assert.Equal("", await provider.PostAsync("/v1/siot/base/heartbeat", "{\"cmd\":\"heartbeat\"}"));
 
         Assert.Equal(3, gateway.Logs.Count(LogLevel.Error, "retry after 100ms"));
+
+        // A failure answer without a body (the stand-in's 404) leaves no native response buffer.
+        gateway.StandIn.Start();
+        Assert.Equal("", await provider.PostAsync("/v1/unknown", "{}"));
+        Assert.Equal(6, gateway.Logs.Count(LogLevel.Error, "retry after 100ms"));
     }
 }

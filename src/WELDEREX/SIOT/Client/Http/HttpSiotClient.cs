@@ -323,7 +323,7 @@ public class HttpSiotClient : ISiotConfigClient, ISiotControlClient, ISiotClient
         const string api = "/v1/siot/debug/info/msg";
         var data = new RequestDebugDatas
         {
-            Cmd = "debug-set-connect",
+            Cmd = "debug-msg",
             devices = devices
         };
         var responseJson = await PostRequestAsync<ResponseDebugMessages>(api, data);

@@ -126,9 +126,10 @@ namespace WELDEREX.SIOT.Client.Http
 
                 // 从内存获取数据
                 byte[] resbuffer = new byte[responseLen];
-                // The response is copied whatever errorCode is, and only decoded afterwards when
-                // errorCode is 0.
-                Marshal.Copy(responseBuffer, resbuffer, 0, responseLen);
+                // The response is copied whatever errorCode is, unless the native call handed back no
+                // buffer, and only decoded afterwards when errorCode is 0.
+                if (responseBuffer != IntPtr.Zero)
+                    Marshal.Copy(responseBuffer, resbuffer, 0, responseLen);
 
                 // Frees the native response with FreeHGlobal, which assumes the library allocated
                 // it with a matching allocator.
