@@ -26,6 +26,8 @@ public class ControlConfigTests
         await client.WriteTagAsync("T1", "3");
         Assert.Equal(SiotCodeResult.Success, await client.StopVarServiceAsync());
         Assert.Equal(SiotReadWriteCodeResult.Failed, (await client.ReadTagsAsync(new[] { "T1" })).Code);
+        Assert.Equal(SiotReadWriteCodeResult.Failed, (await client.ReadTagAsync("T1")).Code);
+        Assert.Equal(SiotReadWriteCodeResult.Failed, (await client.WriteTagAsync("T1", "4")).Code);
         Assert.Equal(SiotCodeResult.Success, await client.RestartVarServiceAsync());
         Assert.Equal("3", (await client.ReadTagAsync("T1")).Content.Value);
 

@@ -474,9 +474,9 @@ public class HttpSiotClient : ISiotConfigClient, ISiotControlClient, ISiotClient
         var readResult = await this.ReadTagsAsync(tags, mode, traceId, responseCapture, sessionId);
         if (readResult is not null)
         {
-            // If the gateway omits the tag, value stays default and the code is still passed
-            // through. A null Content dictionary would throw here.
-            readResult.Content.TryGetValue(tag, out var value);
+            // If the gateway omits the tag or all tag data (a Failed answer), value stays default
+            // and the code is still passed through.
+            var value = readResult.Content?.GetValueOrDefault(tag);
             return new SiotReadWriteResult<SiotTagValue>
             {
                 Code = readResult.Code,
@@ -664,8 +664,9 @@ public class HttpSiotClient : ISiotConfigClient, ISiotControlClient, ISiotClient
         var writeResult = await this.WriteTagsAsync(tagWriteValues, traceId, responseCapture);
         if (writeResult is not null)
         {
-            // A missing tag in the write results leaves quality at its default value.
-            writeResult.Content.TryGetValue(tag, out var quality);
+            // A missing tag, or no write results at all (a Failed answer), leaves quality at its
+            // default value.
+            var quality = writeResult.Content?.GetValueOrDefault(tag) ?? default;
             return new SiotReadWriteResult<SiotTagDataQuality>
             {
                 Code = writeResult.Code,
