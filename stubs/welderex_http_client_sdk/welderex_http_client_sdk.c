@@ -68,7 +68,7 @@ int WELDEREX_HTTP_CLIENT_SDK_PostExt2(void *handle, const char *trace_id, const 
                                       int *response_len, unsigned int timeout)
 {
     sdk_handle *h = handle;
-    buffer body = { calloc(1, 1), 0 };
+    buffer body = { NULL, 0 };
     size_t header_len = strlen(trace_id) + sizeof "traceId: ";
     char *trace_header = malloc(header_len);
     snprintf(trace_header, header_len, "traceId: %s", trace_id);
@@ -97,10 +97,6 @@ int WELDEREX_HTTP_CLIENT_SDK_PostExt2(void *handle, const char *trace_id, const 
         free(body.data);
         body.data = strdup(curl_easy_strerror(rc));
         body.len = strlen(body.data);
-    }
-    if (body.len == 0) {
-        free(body.data);
-        body.data = NULL;
     }
     *response = body.data;
     *response_len = (int)body.len;
