@@ -1,8 +1,6 @@
 /// <summary>
 /// Provides compile-time substitutions for common MSBuild properties.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
-[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 /// <remarks>
 /// <para>
 /// Each property is considered projected in MSBuild from the project that implements/customizes
@@ -10,6 +8,8 @@
 /// generally in PascalCase.
 /// </para>
 /// </remarks>
+[System.CodeDom.Compiler.GeneratedCode("Nerdbank.GitVersioning.Tasks", "3.5.119.9565")]
+[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 internal static class ThisAssembly {
     /// <summary>
     /// Gets the value of the GitCommitId MSBuild property.
