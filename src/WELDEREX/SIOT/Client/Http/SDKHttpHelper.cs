@@ -138,8 +138,7 @@ namespace WELDEREX.SIOT.Client.Http
                 // Any non-zero code yields null, even though a response body may have been copied.
                 if (errorCode == 0)
                 {
-                    string result = Encoding.UTF8.GetString(resbuffer);
-                    return result;
+                    return Encoding.UTF8.GetString(resbuffer);
                 }
             }
 
